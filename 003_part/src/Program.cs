@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using Serilog;
+
+internal sealed class Program
+{
+    /// <summary>
+    /// Linux uses a fixed log directory; other platforms ask the environment.
+    /// </summary>
+    private static readonly string s_logFilePath = Path.Combine(OperatingSystem.IsLinux() ? LinuxPaths.LogDirectory : AppEnvironment.GetCurrent().GetLogDirectory(), ResourceStringLoader.GetString(1742148867));
+
+    private static int Main(string[] args)
+    {
+        try {
+            var configuration = AppEnvironment.GetCurrent().GetSetting(ResourceStringLoader.GetString(1742153669), ResourceStringLoader.GetString(1742153650));
+            // Level is set before the logger is built so the first log lines already obey it.
+            LogEventFormatter2.GetLevelSwitch().MinimumLevel = LogEventFormatter2.ToLogEventLevel(configuration);
+
+            var loggerConfiguration = LogEventFormatter2.GetLoggerConfiguration(s_logFilePath);
+            Log.Logger = loggerConfiguration.CreateLogger();
+
+            Log.Logger.Information(ResourceStringLoader.GetString(1742148846) + VersionInfo2.VersionText + ResourceStringLoader.GetString(1742148819) + string.Join(ResourceStringLoader.GetString(1742154207), args));
+
+            int r;
+            // The platform client is disposed before the exit code is logged, closing the
+            // connection first.
+            using (var client = PlatformFactory.CreatePlatform()) {
+                r = new CommandRunner(client).Run(args);
+            }
+
+            Log.Logger.Information($"{ResourceStringLoader.GetString(1742148799)}{r}");
+
+            return r;
+        } catch (Exception ex) {
+            Log.Logger.Error(ex, ResourceStringLoader.GetString(1742148753));
+        }
+
+        return 0;
+    }
+}
