@@ -84,7 +84,7 @@ internal sealed class CommandRunner
     {
         // Parses the arguments against the usage text, with help and version handling turned on.
         // Every key read below must appear in that usage text, or the dictionary lookup throws.
-        IDictionary<string, ValueObject> dictionary = new Docopt().Apply(usage, args, true, VersionInfo2.VersionText, false, true);
+        IDictionary<string, ValueObject> dictionary = new Docopt().Apply(usage, args, true, AppVersionInfo.versionText, false, true);
         // Commands are checked in this order, and the first one set decides the result.
         if (dictionary[ResourceStringLoader.GetString(1742147545)].IsTrue)
         {

@@ -14,12 +14,12 @@ internal sealed class Program
         try {
             var configuration = AppEnvironment.GetCurrent().GetSetting(ResourceStringLoader.GetString(1742153669), ResourceStringLoader.GetString(1742153650));
             // Level is set before the logger is built so the first log lines already obey it.
-            LogEventFormatter2.GetLevelSwitch().MinimumLevel = LogEventFormatter2.ToLogEventLevel(configuration);
+            LogSetup.GetLevelSwitch().MinimumLevel = LogSetup.ParseLevel(configuration);
 
-            var loggerConfiguration = LogEventFormatter2.GetLoggerConfiguration(s_logFilePath);
+            var loggerConfiguration = LogSetup.Configure(s_logFilePath);
             Log.Logger = loggerConfiguration.CreateLogger();
 
-            Log.Logger.Information(ResourceStringLoader.GetString(1742148846) + VersionInfo2.VersionText + ResourceStringLoader.GetString(1742148819) + string.Join(ResourceStringLoader.GetString(1742154207), args));
+            Log.Logger.Information(ResourceStringLoader.GetString(1742148846) + AppVersionInfo.versionText + ResourceStringLoader.GetString(1742148819) + string.Join(ResourceStringLoader.GetString(1742154207), args));
 
             int r;
             // The platform client is disposed before the exit code is logged, closing the

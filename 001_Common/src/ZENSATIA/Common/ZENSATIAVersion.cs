@@ -10,6 +10,8 @@ namespace ZENSATIA.Common
     {
         private const long MULTIPLIER = 10000L;
 
+        public ZENSATIAVersion(uint major, uint minor, uint revision, uint build) : this((int)major, (int)minor, (int)revision, (int)build) { }
+
         public ZENSATIAVersion(int major, int minor, int revision, int build)
         {
             Major = major;

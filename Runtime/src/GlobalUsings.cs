@@ -1,0 +1,5 @@
+// One class under several names in the parts (PLAN §5): each other name points at the fullest.
+global using AppVersion = VersionNumber;
+global using LoggerSetup = LogSetup;
+global using LoggingConfig = LogSetup;
+global using PlainTextFormatter = LogEventTextFormatter;
