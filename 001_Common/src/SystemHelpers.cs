@@ -9,7 +9,7 @@ using System.Text;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 
-internal static class SystemHelpers
+internal static partial class SystemHelpers
 {
 	public static bool Is64BitOs()
 	{

@@ -6,7 +6,7 @@ using System.Runtime.Versioning;
 using System.Security.Principal;
 using System.Text;
 
-internal static class SystemHelpers
+internal static partial class SystemHelpers
 {
     public static bool Is64BitOperatingSystem()
     {
@@ -24,28 +24,6 @@ internal static class SystemHelpers
         }
 
         throw new PlatformNotSupportedException();
-    }
-
-    public static bool IsWindows8OrLater()
-    {
-        // 6.2.9200 is the build the check treats as Windows 8; anything at or above it passes.
-        Version version = new Version(6, 2, 9200, 0);
-        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-        {
-            return Environment.OSVersion.Version >= version;
-        }
-
-        return false;
-    }
-
-    public static bool IsWindowsVistaOrLater()
-    {
-        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-        {
-            return Environment.OSVersion.Version.Major >= 6;
-        }
-
-        return false;
     }
 
     public static bool IsAlwaysFalse()
@@ -98,11 +76,6 @@ internal static class SystemHelpers
         }
 
         return false;
-    }
-
-    public static int GetTickCount()
-    {
-        return Environment.TickCount;
     }
 
     public static int GetTickCountMinusDay()
@@ -186,38 +159,6 @@ internal static class SystemHelpers
         return true;
     }
 
-    public static bool IsAllZero(byte[] array)
-    {
-        for (int i = 0; i < array.Length; i++)
-        {
-            if (array[i] != 0)
-            {
-                return false;
-            }
-        }
-
-        return true;
-    }
-
-    public static string FormatGuid(byte[] id)
-    {
-        if (id == null)
-        {
-            // A null or malformed id yields the same fallback text; new Guid throws unless the
-            // array is 16 bytes.
-            return ResourceStrings.GetString(-64295145);
-        }
-
-        try
-        {
-            return ResourceStrings.GetString(-64295134) + new Guid(id) + ResourceStrings.GetString(-64295126);
-        }
-        catch
-        {
-            return ResourceStrings.GetString(-64295145);
-        }
-    }
-
     public static string FormatSize(long size)
     {
         // Below 1 MiB the size is rounded up to whole KiB, so 1500 bytes shows as 2.
@@ -229,41 +170,6 @@ internal static class SystemHelpers
         // The size is first truncated to whole KiB by integer division, then scaled, so 3,146,000
         // bytes becomes 3072 KiB and then 3.0 MiB before formatting.
         return ((double)(size / 1024) / 1024.0).ToString(ResourceStrings.GetString(-64296761)) + ResourceStrings.GetString(-64296754);
-    }
-
-    public static void CloseSocket(ref Socket s)
-    {
-        try
-        {
-            if (s != null)
-            {
-                try
-                {
-                    // Shutdown can throw on a half-closed socket; that is swallowed so Close still
-                    // runs.
-                    if (s.Connected)
-                    {
-                        s.Shutdown(SocketShutdown.Both);
-                    }
-                }
-                catch
-                {
-                }
-
-                s.Close();
-            }
-        }
-        catch
-        {
-        }
-
-        // The caller's reference is cleared even if Close threw, so repeated calls are harmless.
-        s = null;
-    }
-
-    public static string ToHexString(byte[] source)
-    {
-        return ToHexString(source, source.Length);
     }
 
     public static string ToHexString(byte[] source, int length)
@@ -284,46 +190,6 @@ internal static class SystemHelpers
         }
 
         return new string(chars);
-    }
-
-    public static byte[] FromHexString(string source)
-    {
-        // Empty or odd-length input yields an empty array rather than an exception.
-        if (source.Length == 0 || source.Length % 2 != 0)
-        {
-            return new byte[0];
-        }
-
-        byte[] bytes = new byte[source.Length / 2];
-        int charIndex = 0;
-        int byteIndex = 0;
-        while (byteIndex < bytes.Length)
-        {
-            char c = source[charIndex];
-            // Digits, uppercase and lowercase letters are accepted; the high nibble is shifted
-            // into place before the low one is ORed in.
-            bytes[byteIndex] = (byte)(((c <= '9') ? (c - 48) : ((c > 'Z') ? (c - 97 + 10) : (c - 65 + 10))) << 4);
-            c = source[++charIndex];
-            bytes[byteIndex] |= (byte)((c <= '9') ? (c - 48) : ((c > 'Z') ? (c - 97 + 10) : (c - 65 + 10)));
-            byteIndex++;
-            charIndex++;
-        }
-
-        return bytes;
-    }
-
-    public static void Swap<T>(ref T a, ref T b)
-    {
-        T temp = a;
-        a = b;
-        b = temp;
-    }
-
-    [SupportedOSPlatform("windows")]
-    public static bool IsAdministrator()
-    {
-        using WindowsIdentity windowsIdentity = WindowsIdentity.GetCurrent();
-        return new WindowsPrincipal(windowsIdentity).IsInRole(WindowsBuiltInRole.Administrator);
     }
 
     public static string ToNativePath(string path)
