@@ -8,3 +8,6 @@ global using ny = RuntimeService;
 global using ComApiMessageType = AppEventKind;
 global using Supervisor = UserEntry;
 global using Command = HostCommand;
+global using MessageKind = CommandCode;
+global using MessageKind2 = CommandCode;
+global using PayloadKind = CommandCode;
