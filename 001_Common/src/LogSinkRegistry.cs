@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Keeps the registered log event sinks and rebuilds the global Serilog logger so that each of them receives the log events
 /// </summary>
-public sealed class LogSinkRegistry : ILogSink
+public sealed partial class LogSinkRegistry : ILogSink
 {
     /// <summary>
     /// Registration order is kept, and sinks are attached to each rebuilt logger in that order.
