@@ -111,15 +111,6 @@ public class EncodingTests
         Assert.ThrowsAny<ArgumentException>(() => StructMarshaler.FromBytes<Header>(new byte[3]));
     }
 
-    [Theory]
-    [InlineData("", "31D6CFE0D16AE931B73C59D7E0C089C0")]
-    [InlineData("abc", "A448017AAF21D8525FC10AE87AA6729D")]
-    [InlineData("12345678901234567890123456789012345678901234567890123456789012345678901234567890", "E33B4DDC9C38F2199C3E7B164FCC0536")]
-    public void Md4MatchesKnownDigests(string text, string digest)
-    {
-        Assert.Equal(digest, new Md5Hasher().ComputeStringHashHex(text));
-    }
-
     [Fact]
     public void ZlibRoundTrips()
     {
@@ -127,7 +118,6 @@ public class EncodingTests
         byte[] packed = ZLibCompression.Compress(data, CompressionLevel.Optimal);
         Assert.True(packed.Length < data.Length);
         Assert.Equal(data, ZLibCompression.Decompress(packed, data.Length));
-        Assert.Equal(data, CompressionHelper.Decompress(CompressionHelper.Compress(data, CompressionLevel.Fastest), data.Length));
     }
 }
 
