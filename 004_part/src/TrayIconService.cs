@@ -48,7 +48,7 @@ internal sealed class TrayIconService(System.Windows.Forms.Form form, System.Glo
 
     public void RemoveIcon()
     {
-        SendNotifyIcon(windowHandle, 2, (uint)iconId, 0);
+        SendNotifyIcon(windowHandle, 2, (uint)iconId, System.IntPtr.Zero);
     }
 
     public void ModifyIcon(System.IntPtr icon)

@@ -1,0 +1,43 @@
+using System;
+using System.Windows.Forms;
+
+// What the linked files use and .NET Framework 4.8 lacks.
+
+namespace System.Runtime.Versioning
+{
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = false)]
+    internal sealed class SupportedOSPlatformAttribute : Attribute
+    {
+        public SupportedOSPlatformAttribute(string platformName)
+        {
+            PlatformName = platformName;
+        }
+
+        public string PlatformName { get; }
+    }
+}
+
+internal static class Polyfills
+{
+    extension(OperatingSystem)
+    {
+        public static bool IsWindows() => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+        public static bool IsLinux() => Environment.OSVersion.Platform == PlatformID.Unix && !System.IO.Directory.Exists("/System/Library");
+    }
+
+    extension(IntPtr)
+    {
+        public static bool operator ==(IntPtr left, int right) => (int)left == right;
+
+        public static bool operator !=(IntPtr left, int right) => (int)left != right;
+    }
+
+    public static string[] Split(this string text, char separator, StringSplitOptions options) => text.Split(new[] { separator }, options);
+
+    public static bool Contains(this string text, char value) => text.IndexOf(value) >= 0;
+
+    public static T Invoke<T>(this Control control, Func<T> method) => (T)control.Invoke(method);
+
+    public static int ToInt32(this nint value) => (int)value;
+}
