@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 // What the linked files use and .NET Framework 4.8 lacks.
@@ -21,16 +22,16 @@ internal static class Polyfills
 {
     extension(OperatingSystem)
     {
-        public static bool IsWindows() => Environment.OSVersion.Platform == PlatformID.Win32NT;
+        public static bool IsWindows() => RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
 
-        public static bool IsLinux() => Environment.OSVersion.Platform == PlatformID.Unix && !System.IO.Directory.Exists("/System/Library");
+        public static bool IsLinux() => RuntimeInformation.IsOSPlatform(OSPlatform.Linux);
     }
 
     extension(IntPtr)
     {
-        public static bool operator ==(IntPtr left, int right) => (int)left == right;
+        public static bool operator ==(IntPtr left, int right) => left == (IntPtr)right;
 
-        public static bool operator !=(IntPtr left, int right) => (int)left != right;
+        public static bool operator !=(IntPtr left, int right) => left != (IntPtr)right;
     }
 
     public static string[] Split(this string text, char separator, StringSplitOptions options) => text.Split(new[] { separator }, options);
@@ -39,5 +40,5 @@ internal static class Polyfills
 
     public static T Invoke<T>(this Control control, Func<T> method) => (T)control.Invoke(method);
 
-    public static int ToInt32(this nint value) => (int)value;
+    public static int ToInt32(this nint value) => ((IntPtr)value).ToInt32();
 }
