@@ -4,7 +4,7 @@ using System.Runtime.Versioning;
 using BrandingResources;
 
 [SupportedOSPlatform("linux")]
-internal static class AppPaths
+internal static class LinuxPaths
 {
 	public static readonly string LocalDataDirectory;
 
@@ -33,7 +33,7 @@ internal static class AppPaths
 	/// tested at the top exists. LogDirectory and StateDirectory are assigned only in the second
 	/// layout and stay null in the first.
 	/// </summary>
-	static AppPaths()
+	static LinuxPaths()
 	{
 		ExecutableDirectory = SystemHelpers.GetExecutableDirectory();
 		// When this directory exists, the machine-wide layout below is used, and the method

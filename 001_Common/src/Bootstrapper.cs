@@ -6,14 +6,14 @@ using System.Runtime.Versioning;
 
 internal sealed class Bootstrapper
 {
-    private static DrawEngineHost s_host;
+    private static ClientBase s_host;
 
     /// <summary>
     /// Initialized before Main runs, so a failure in ConfigStore or the decoder here throws a type
     /// initializer exception outside Main's catch.
     /// </summary>
     private static readonly string LogFolder = Path.Combine(
-        OperatingSystem.IsLinux() ? AppPaths.CacheDirectory : ConfigStore.Instance().GetLogFolder(),
+        OperatingSystem.IsLinux() ? LinuxPaths.CacheDirectory : SettingsStore.GetInstance().GetLogFolder(),
         ResourceStringDecoder.DecodeString(923219239));
 
     [SupportedOSPlatform("linux")]
@@ -35,7 +35,7 @@ internal sealed class Bootstrapper
     {
         try
         {
-            string level = ConfigStore.Instance().GetString(ResourceStringDecoder.DecodeString(923211347), ResourceStringDecoder.DecodeString(923211300));
+            string level = SettingsStore.GetInstance().GetString(ResourceStringDecoder.DecodeString(923211347), ResourceStringDecoder.DecodeString(923211300));
             // The level switch is set before the logger is built, because the logger reads the
             // switch for its minimum level.
             LogSetup.GetLevelSwitch().MinimumLevel = LogSetup.ParseLevel(level);

@@ -3,7 +3,7 @@ using System.IO.Pipes;
 using System.Runtime.Versioning;
 
 [SupportedOSPlatform("windows")]
-internal sealed class PipeClientConnection : StreamTransport
+internal sealed partial class PipeClientConnection : StreamTransport
 {
     protected NamedPipeClientStream pipeClient;
     private bool _disposed;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Threading;
 using Serilog;
 
-internal abstract class StreamTransport : IDisposable
+internal abstract partial class StreamTransport : IDisposable
 {
     public delegate void VoidHandler();
     public delegate void MessageHandler(OutgoingMessage message);
@@ -266,7 +266,7 @@ internal abstract class StreamTransport : IDisposable
 
     public void Dispose()
     {
-        Dispose2(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 

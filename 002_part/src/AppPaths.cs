@@ -4,28 +4,28 @@ using System.Runtime.Versioning;
 using Microsoft.Win32;
 
 [SupportedOSPlatform("windows")]
-internal static class AppPaths
+internal static partial class AppPaths
 {
     public static readonly string CommonDocumentsFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
     public static readonly string CommonDataValueName = StringTable.Lookup(998813679);
     private static readonly string TrustStoreRegistryValueName = StringTable.Lookup(998813669);
     private static readonly string RuntimeRegistryValueName = StringTable.Lookup(998813650);
-    public static readonly string BaseDirectory = PlatformUtils.GetBaseDirectory();
-    public static readonly string TrustStoreValue;
-    public static readonly string ApplicationDataDirectory;
-    public static readonly string UserDataFolder;
-    public static readonly string CompanyConfigFolder;
-    public static readonly string LogFolder;
-    public static readonly string CompanyCacheFolder;
-    public static readonly string CompanyInstallFolder;
-    public static readonly string TempProductFolder;
+    public static readonly string BaseDirectory = SystemHelpers.GetBaseDirectory();
+    public static string TrustStoreValue;
+    public static string ApplicationDataDirectory;
+    public static string UserDataFolder;
+    public static string CompanyConfigFolder;
+    public static string LogFolder;
+    public static string CompanyCacheFolder;
+    public static string CompanyInstallFolder;
+    public static string TempProductFolder;
 
     /// <summary>
     /// Any throw here surfaces as TypeInitializationException on first use of AppPaths, and the
     /// type stays unusable for the rest of the process. The field initializers above run first, so
     /// the value names are already set.
     /// </summary>
-    static AppPaths()
+    static void LoadServiceFolders()
     {
         // The cast throws InvalidCastException if the value is not a string. A missing key or
         // value yields null and fails the check below.

@@ -39,21 +39,21 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         _comApi.TVMessage = ReceiveComApiMessage;
         comApi.__n93770b82a741c2f707ee500e();
     }
-    public void ReleaseHandlerOne()
+    public override void Start()
     {
     }
-    public void ForwardStart()
+    public override void Connect()
     {
         _comApi.__nc9d9f8811dd63989abb31a1b();
     }
-    public void ForwardStop()
+    public override void Disconnect()
     {
         _comApi.__ndc54ebce2db33c7d61b1019c();
     }
-    public void ReleaseHandlerTwo()
+    public override void Stop()
     {
     }
-    public ExitCode QueryAssistanceState(out int responseCode)
+    public override ExitCode GetExitCode(out int responseCode)
     {
         // Events are cleared before every request, so a signal left over from an earlier message
         // cannot satisfy this wait.
@@ -70,7 +70,7 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
     /// Reports the number of entries in the last supervisor list received. It returns Timeout if no
     /// list arrives within 5 seconds.
     /// </summary>
-    public ControlCenterStatus QuerySupervisorCount(out int responseCode)
+    public override ControlCenterStatus GetControlCenterStatus(out int responseCode)
     {
         ResetResponseResults();
         responseCode = 0;
@@ -80,19 +80,19 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         responseCode = _userCount;
         return ControlCenterStatus.Ok;
     }
-    public void ReleaseHandlerThree()
+    public override void Restart()
     { }
-    public void ReleaseHandlerFour()
+    public override void Reload()
     { }
-    public void ReleaseHandlerFive()
+    public override void Refresh()
     { }
-    public void ReleaseHandlerSix()
+    public override void ShowStatus()
     { }
     /// <summary>
     /// Accepts one argument (output path), two (start and end dates) or three (dates and path). Any
     /// other count leaves all three empty and passes them on as empty strings.
     /// </summary>
-    public ExportResult ScheduleTask(string[] exportCmdArgs)
+    public override ExportResult Export(string[] exportCmdArgs)
     {
         ResetResponseResults();
         string startDate = string.Empty, endDate = string.Empty, outputPath = string.Empty;
@@ -124,21 +124,21 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         }
     }
     
-    public DisplayKind StoreCredential(string password)
+    public override DisplayKind GetDisplayKind(string password)
     {
         ResetResponseResults();
         // Storing a credential requires effective uid 0. Otherwise the method returns
         // ClientNotReady without touching the store.
         if (!IsRunningAsRoot())
             return DisplayKind.ClientNotReady;
-        if (!PasswordStrengthChecker.IsStrongPassword(password))
+        if (!PasswordPolicy.MeetsComplexityRules(password))
             return DisplayKind.WeakPassword;
         var secretStore = new SecretStore();
         secretStore.SetPassword(password);
         return DisplayKind.Success;
     }
 
-    public CertificateInfo ClearCredential()
+    public override CertificateInfo GetCertificateInfo()
     {
         ResetResponseResults();
         if (!IsRunningAsRoot())
@@ -154,7 +154,7 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         return NativeMethods.GetUid() == 0u;
     }
 
-    public AnonymousIdResult GetSessionIdentifier(out string responseString)
+    public override AnonymousIdResult GetAnonymousId(out string responseString)
     {
         ResetResponseResults();
         responseString = string.Empty;
@@ -182,7 +182,7 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         }
     }
 
-    public AssistanceEligibility GetAssistanceEligibility(out int onlineState)
+    public override AssistanceEligibility GetAssistanceEligibility(out int onlineState)
     {
         ResetResponseResults();
         onlineState = 0;
@@ -203,7 +203,7 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         }
     }
 
-    public AssistanceStatus GetInitialAssistanceValue(out int isAllowingSupport)
+    public override AssistanceStatus GetAssistanceStatus(out int isAllowingSupport)
     {
         ResetResponseResults();
         isAllowingSupport = 0;
@@ -225,7 +225,7 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         }
     }
 
-    public RequestResult RequestAssistance(string[] openSupportCmdArgs)
+    public override RequestResult SendRequest(string[] openSupportCmdArgs)
     {
         ResetResponseResults();
         try
@@ -263,7 +263,7 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         }
     }
 
-    public CloseResult CancelAssistance()
+    public override CloseResult Check()
     {
         ResetResponseResults();
         int responseCode;
@@ -427,7 +427,7 @@ internal sealed class AssistanceClient : ClientBase, IDisposable
         }
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         ReleaseResources(true);
     }

@@ -40,27 +40,27 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		listener.AddReplyHandler(new ReplyHandler(OnReply));
 	}
 
-	public void SendOnTop()
+	public override void Start()
 	{
 		bool flag = listener.SendCommand(Command.OnTop);
 	}
 
-	public void SendConnect()
+	public override void Connect()
 	{
 		bool flag = listener.SendCommand(Command.Connect);
 	}
 
-	public void SendDisconnect()
+	public override void Disconnect()
 	{
 		bool flag = listener.SendCommand(Command.Disconnect);
 	}
 
-	public void SendQuit()
+	public override void Stop()
 	{
 		bool flag = listener.SendCommand(Command.Quit);
 	}
 
-	public ExitCode QueryRuntimeConnected(out int connected)
+	public override ExitCode GetExitCode(out int connected)
 	{
 		connected = 0;
 		try
@@ -74,7 +74,7 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		}
 	}
 
-	public ControlCenterStatus QueryControlCenterConnected(out int connected)
+	public override ControlCenterStatus GetControlCenterStatus(out int connected)
 	{
 		connected = 0;
 		try
@@ -88,27 +88,27 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		}
 	}
 
-	public void SendShowKeyboard()
+	public override void Restart()
 	{
 		bool flag = listener.SendCommand(Command.ShowKeyboard);
 	}
 
-	public void SendHideKeyboard()
+	public override void Reload()
 	{
 		bool flag = listener.SendCommand(Command.HideKeyboard);
 	}
 
-	public void SendShowChat()
+	public override void Refresh()
 	{
 		bool flag = listener.SendCommand(Command.ShowChat);
 	}
 
-	public void SendHideChat()
+	public override void ShowStatus()
 	{
 		bool flag = listener.SendCommand(Command.HideChat);
 	}
 
-	public ExportResult ExportConnectionLog(string[] arguments)
+	public override ExportResult Export(string[] arguments)
 	{
 		try
 		{
@@ -134,14 +134,14 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 	/// Only administrators can set this, and the password must pass the strength check before it is
 	/// stored.
 	/// </summary>
-	public DisplayKind SetDisplayName(string password)
+	public override DisplayKind GetDisplayKind(string password)
 	{
 		if (!SystemUtilities.IsAdministrator())
 		{
 			return DisplayKind.NotAdministrator;
 		}
 		string text = password;
-		if (!PasswordStrengthChecker.IsStrongPassword(text))
+		if (!PasswordPolicy.MeetsComplexityRules(text))
 		{
 			return DisplayKind.WeakPassword;
 		}
@@ -150,7 +150,7 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		return DisplayKind.Success;
 	}
 
-	public CertificateInfo ClearDisplayName()
+	public override CertificateInfo GetCertificateInfo()
 	{
 		if (!SystemUtilities.IsAdministrator())
 		{
@@ -162,7 +162,7 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		return CertificateInfo.Success;
 	}
 
-	public AnonymousIdResult GetAnonymousCredentials(out string credentials)
+	public override AnonymousIdResult GetAnonymousId(out string credentials)
 	{
 		credentials = string.Empty;
 		try
@@ -198,7 +198,7 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		}
 	}
 
-	public AssistanceEligibility CanRequestAssistance(out int eligibility)
+	public override AssistanceEligibility GetAssistanceEligibility(out int eligibility)
 	{
 		eligibility = 0;
 		try
@@ -217,7 +217,7 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		}
 	}
 
-	public AssistanceStatus QueryAssistanceStatus(out int status)
+	public override AssistanceStatus GetAssistanceStatus(out int status)
 	{
 		status = 0;
 		try
@@ -236,7 +236,7 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		}
 	}
 
-	public RequestResult RequestAssistance(string[] arguments)
+	public override RequestResult SendRequest(string[] arguments)
 	{
 		try
 		{
@@ -265,7 +265,7 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		}
 	}
 
-	public CloseResult CloseAssistance()
+	public override CloseResult Check()
 	{
 		try
 		{
@@ -359,26 +359,8 @@ internal sealed class RemoteAssistanceClient : ClientBase, IDisposable
 		}
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		DisposeCore(true);
-	}
-}
-
-internal interface ICipher : IDisposable
-{
-	byte[] Encrypt(byte[] p0, int p1, int p2);
-
-	byte[] Decrypt(byte[] p0, int p1, int p2);
-
-	/// <summary>
-	/// Fills a 32-byte key and a 16-byte IV from the cryptographic random generator.
-	/// </summary>
-	static void GenerateKey(out byte[] key, out byte[] iv)
-	{
-		key = new byte[32];
-		iv = new byte[16];
-		RandomNumberGenerator.Fill(key);
-		RandomNumberGenerator.Fill(iv);
 	}
 }

@@ -63,9 +63,9 @@ sealed partial class HostController : ny, IDisposable
     /// </summary>
     public override void Start()
     {
-        pipe.czn(new PipeClientBase.HostCallback(HandleHostCallback));
-        pipe.czr(new PipeClientBase.HostNotifier(HandleNotified));
-        pipe.czp(new PipeClientBase.HostNotifier(HandleOpened));
+        pipe.czn(new PipeClientBase.MessageHandler(HandleHostCallback));
+        pipe.czr(new PipeClientBase.VoidHandler(HandleNotified));
+        pipe.czp(new PipeClientBase.VoidHandler(HandleOpened));
         pipe.czw(ResourceStringLoader.GetString(1742148683) + BrandingResources.AppResources.RuntimeAppName);
         pipe.__n3b4038f28ce9862e1dee37e0();
         watchdogThread = new Thread(() =>
@@ -189,8 +189,8 @@ sealed partial class HostController : ny, IDisposable
 
     public override void SendData(byte[] bytes)
     {
-        Payload payload;
-        payload = default(Payload);
+        DataPacket payload;
+        payload = default(DataPacket);
         payload.bup = bytes;
         pipe.__ne2a2ab2d832a49422a6433ac((CommandCode)51, payload);
     }
@@ -228,9 +228,9 @@ sealed partial class HostController : ny, IDisposable
                 }
                 // New delegate instances are equal to the registered ones because they wrap the
                 // same method and target.
-                pipe.czo(new PipeClientBase.HostCallback(HandleHostCallback));
-                pipe.czs(new PipeClientBase.HostNotifier(HandleNotified));
-                pipe.czq(new PipeClientBase.HostNotifier(HandleOpened));
+                pipe.czo(new PipeClientBase.MessageHandler(HandleHostCallback));
+                pipe.czs(new PipeClientBase.VoidHandler(HandleNotified));
+                pipe.czq(new PipeClientBase.VoidHandler(HandleOpened));
                 pipe.Dispose();
             }
         }

@@ -4,7 +4,7 @@ using System.Globalization;
 /// Password checks: at least 8 characters, and at least 3 of 4 classes (upper, lower, digit,
 /// special).
 /// </summary>
-sealed class PasswordPolicy
+sealed partial class PasswordPolicy
 {
     public static bool HasMinimumLength(string pass)
     {

@@ -9,7 +9,7 @@ internal static class PlatformFactory
     {
         if (OperatingSystem.IsLinux())
         {
-            return new AssistanceClient(new HostController(new ProcessLauncher()));
+            return new AssistanceClient(new HostController(new PipeClient()));
         }
         else if (OperatingSystem.IsWindows())
         {

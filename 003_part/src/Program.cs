@@ -7,12 +7,12 @@ internal sealed class Program
     /// <summary>
     /// Linux uses a fixed log directory; other platforms ask the environment.
     /// </summary>
-    private static readonly string s_logFilePath = Path.Combine(OperatingSystem.IsLinux() ? LinuxPaths.LogDirectory : AppEnvironment.GetCurrent().GetLogDirectory(), ResourceStringLoader.GetString(1742148867));
+    private static readonly string s_logFilePath = Path.Combine(OperatingSystem.IsLinux() ? LinuxPaths.LogDirectory : SettingsStore.GetInstance().GetLogFolder(), ResourceStringLoader.GetString(1742148867));
 
     private static int Main(string[] args)
     {
         try {
-            var configuration = AppEnvironment.GetCurrent().GetSetting(ResourceStringLoader.GetString(1742153669), ResourceStringLoader.GetString(1742153650));
+            var configuration = SettingsStore.GetInstance().GetString(ResourceStringLoader.GetString(1742153669), ResourceStringLoader.GetString(1742153650));
             // Level is set before the logger is built so the first log lines already obey it.
             LogSetup.GetLevelSwitch().MinimumLevel = LogSetup.ParseLevel(configuration);
 

@@ -9,7 +9,7 @@ using Microsoft.Win32;
 /// TypeInitializationException.
 /// </summary>
 [SupportedOSPlatform("windows")]
-internal static class AppPaths
+internal static partial class AppPaths
 {
   public static readonly string MachineId;
   public static readonly string TrustStorePath;
@@ -50,5 +50,6 @@ internal static class AppPaths
     AppPaths.BackupFilePath = Path.Combine(AppPaths.AppDataPath, ResourceStrings.GetString(-64298923));
     AppPaths.ProfileFilePath = Path.Combine(AppPaths.CompanyDataPath, ResourceStrings.GetString(-64304594));
     AppPaths.ProfileBackupPath = Path.Combine(AppPaths.CompanyDataPath, ResourceStrings.GetString(-64304577));
+    AppPaths.LoadServiceFolders();
   }
 }

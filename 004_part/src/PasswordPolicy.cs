@@ -1,12 +1,7 @@
 using System.Globalization;
 
-internal sealed class PasswordPolicy
+internal sealed partial class PasswordPolicy
 {
-    public static bool HasMinimumLength(string password)
-    {
-        return password.Length >= 8;
-    }
-
     public static bool HasRequiredCharacterClasses(string password)
     {
         // Passwords shorter than 8 characters fail before any class is counted.

@@ -4,7 +4,7 @@ using System.Threading;
 using Serilog;
 
 [SupportedOSPlatform("windows")]
-internal sealed class PipeClientConnection : FrameChannel
+internal sealed partial class PipeClientConnection : FrameChannel
 {
 	protected NamedPipeClientStream pipeStream;
 

@@ -114,6 +114,8 @@ internal sealed class SettingsStore
 
   public string GetMachineId() => SystemHelpers.GetBaseDirectory();
 
+  public string GetLogFolder() => AppPaths.LogFolder;
+
   /// <summary>
   /// Reads the dictionary without syncRoot, unlike the other accessors.
   /// </summary>
