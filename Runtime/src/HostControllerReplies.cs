@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 /// </summary>
 sealed partial class HostController
 {
-    void HandleHostCallback(OutgoingMessage message)
+    internal void HandleHostCallback(OutgoingMessage message)
     {
         byte[] data = message.Payload ?? Array.Empty<byte>();
         switch ((int)message.TLPPacket.ID_nSharedIDTLPType)
