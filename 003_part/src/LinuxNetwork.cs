@@ -207,7 +207,7 @@ static class LinuxNetwork
 
     public static void GetDiskSpace(out ulong avail, out ulong total)
     {
-        var drive = new DriveInfo(LinuxPaths.aos);
+        var drive = new DriveInfo(LinuxPaths.RootPath);
         avail = (ulong)drive.AvailableFreeSpace;
         // TotalFreeSpace is free space ignoring quotas, not drive capacity.
         total = (ulong)drive.TotalFreeSpace;

@@ -118,4 +118,13 @@ public class HelperTests
         Assert.False(key == null);
         Assert.True((SinkFilterKey)null == null);
     }
+
+    [Fact]
+    public void LoopbackInterfaceReportsItsAddressAndNetmask()
+    {
+        Assert.Equal(BitConverter.ToUInt32(IPAddress.Loopback.GetAddressBytes()), LinuxNetwork.GetIpAddress("lo"));
+        Assert.Equal(BitConverter.ToUInt32(new byte[] { 255, 0, 0, 0 }), LinuxNetwork.GetNetmask("lo"));
+        Assert.True(LinuxNetwork.StartProcess("/bin/true"));
+        Assert.False(LinuxNetwork.StartProcess("/nonexistent/helper"));
+    }
 }
