@@ -39,13 +39,7 @@ internal static partial class NativeMethods
     internal static extern int TrackPopupMenuEx(IntPtr menu, uint flags, int x, int y, IntPtr window, IntPtr parameters);
 
     [DllImport("user32.dll", SetLastError = true)]
-    internal static extern bool PostMessageA(IntPtr window, uint message, IntPtr wParam, IntPtr lParam);
-
-    [DllImport("user32.dll", SetLastError = true)]
     internal static extern bool DestroyMenu(IntPtr menu);
-
-    [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-    internal static extern uint RegisterWindowMessageW(string name);
 
     [DllImport("kernel32.dll", SetLastError = true)]
     internal static extern bool AttachConsole(int processId);

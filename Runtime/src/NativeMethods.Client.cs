@@ -44,9 +44,6 @@ internal static partial class NativeMethods
     internal static readonly nint HWND_MESSAGE = -3;
 
     [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-    internal static extern uint RegisterWindowMessage(string name);
-
-    [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
     internal static extern ushort RegisterClassEx(ref WindowClass windowClass);
 
     [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
@@ -60,12 +57,6 @@ internal static partial class NativeMethods
 
     [DllImport("user32.dll", CharSet = CharSet.Unicode)]
     internal static extern nint DispatchMessage(ref WindowMessage message);
-
-    [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-    internal static extern nint FindWindow(string className, string windowName);
-
-    [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-    internal static extern bool PostMessage(nint window, uint message, nint wParam, nint lParam);
 }
 
 /// <summary>

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Versioning;
 using System.Threading;
-using BrandingResources;
 
 /// <summary>
-/// Sends commands to the runtime's window as a registered window message (the command in wParam,
-/// the reply window in lParam) and raises the replies that the runtime posts back to a
+/// Sends commands to the runtime through <see cref="MessageHookService"/> and raises the replies that the runtime posts back to a
 /// message-only window of its own, which runs its message loop on a background thread. Arguments
 /// go first to the parameter file that the runtime reads: the command's number, then one argument
 /// a line, as 004 <c>RuntimeCommandHost</c> writes it.
@@ -14,8 +12,6 @@ using BrandingResources;
 [SupportedOSPlatform("windows")]
 internal sealed class ShellHookWatcher : HookListenerBase
 {
-    private readonly uint message = NativeMethods.RegisterWindowMessage(AppResources.RuntimeAppName);
-
     // Kept in a field so that the collector does not free it while the window lives.
     private readonly NativeMethods.WindowProc windowProc;
 
@@ -44,8 +40,7 @@ internal sealed class ShellHookWatcher : HookListenerBase
         {
             return false;
         }
-        nint runtimeWindow = NativeMethods.FindWindow(null, AppResources.RuntimeAppName);
-        return runtimeWindow != 0 && NativeMethods.PostMessage(runtimeWindow, message, (nint)command, replyWindow);
+        return MessageHookService.GetInstance().ForwardSystemMessage(command, replyWindow);
     }
 
     private nint CreateReplyWindow()
@@ -63,7 +58,7 @@ internal sealed class ShellHookWatcher : HookListenerBase
 
     private nint OnWindowMessage(nint window, uint windowMessage, nint wParam, nint lParam)
     {
-        if (windowMessage != message)
+        if (!MessageHookService.GetInstance().IsRuntimeMessage((int)windowMessage))
         {
             return NativeMethods.DefWindowProc(window, windowMessage, wParam, lParam);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using BrandingResources;
 
 /// <summary>
@@ -36,4 +37,13 @@ internal sealed class MessageHookService
     {
         return messageId != 0 && message == (int)messageId;
     }
+}
+
+internal static partial class NativeMethods
+{
+    [DllImport("user32.dll", SetLastError = true)]
+    internal static extern bool PostMessageA(IntPtr window, uint message, IntPtr wParam, IntPtr lParam);
+
+    [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+    internal static extern uint RegisterWindowMessageW(string name);
 }
