@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-internal static class FieldOrderRegistry
+internal static partial class FieldOrderRegistry
 {
     private static readonly Dictionary<Type, FieldInfo[]>
         packageTypeToPackageFieldInfo;

@@ -93,25 +93,25 @@ internal partial class QueuedTransport : ChannelDecorator
     public override void StartConnection(IPEndPoint ReceiverIPEndPoint)
     {
         InitializeComponent();
-        inner.StartConnection(ReceiverIPEndPoint);
+        inner.Connect(ReceiverIPEndPoint);
     }
 
     public override void StartConnection(string receiverIpAddress, int receiverPort)
     {
         InitializeComponent();
-        inner.StartConnection(receiverIpAddress, receiverPort);
+        inner.Connect(receiverIpAddress, receiverPort);
     }
 
     public override void StartConnection(string receiverIpAddress, int receiverPort, ConnectionOptions connectionOptions)
     {
         InitializeComponent();
-        inner.StartConnection(receiverIpAddress, receiverPort, connectionOptions);
+        inner.Connect(receiverIpAddress, receiverPort, connectionOptions);
     }
 
     public override void StartConnection(string receiverIpAddress, int receiverPort, ConnectionOptions connectionOptions, string ClientCertificatePath, int ClientCertificateType, string ClientCertificatePassword, string TargetHost)
     {
         InitializeComponent();
-        inner.StartConnection(receiverIpAddress, receiverPort, connectionOptions, ClientCertificatePath, ClientCertificateType, ClientCertificatePassword, TargetHost);
+        inner.Connect(receiverIpAddress, receiverPort, connectionOptions, ClientCertificatePath, ClientCertificateType, ClientCertificatePassword, TargetHost);
     }
 
     public override bool TrySend(byte[] bPayload, int iStart = 0, int? iSize = null)

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 /// <summary>
 /// WebSocket传输层实现类
 /// </summary>
-internal sealed class WebSocketConnection : IChannel, IDisposable
+internal sealed partial class WebSocketConnection : IChannel, IDisposable
 {
     #region 私有成员
     private volatile int _sendLock;

@@ -116,7 +116,7 @@ internal sealed class FramedMessageStream(TransportOptions options, bool isCsShe
                         doneBytes = new byte[_len];
                         Buffer.BlockCopy(_lenBuffer, 2, doneBytes, 0, _len);
                     }
-                    EnqueuePacket(doneBytes);
+                    InformQueueForSending(doneBytes);
                 } catch (Exception e) {
                     Log.Logger.Error(e, ResourceStringLoader.GetString(1742159354) + ToString());
                 }
@@ -127,7 +127,7 @@ internal sealed class FramedMessageStream(TransportOptions options, bool isCsShe
         }
     }
 
-    protected override void RaisePacketReceived(object value)
+    protected override void RaiseMessageSent(object value)
     {
         try {
             // Read once into a local so a concurrent RemoveHandler cannot null it between the

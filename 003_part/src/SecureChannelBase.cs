@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
+using CipherMode = CipherMode2;
 
 /// <summary>
 /// Wraps a transport, re-raises its events with this object as sender, and passes most queries

@@ -145,21 +145,10 @@ public sealed class FormDragBar : UserControl
     parentForm.Close();
   }
 }
-internal static class FieldOrderRegistry
+internal static partial class FieldOrderRegistry
 {
-  private static readonly Dictionary<Type, FieldInfo[]> fieldCache;
-  /// <summary>
-  /// Every type carrying the serializable attribute is validated once at type load; one invalid
-  /// type makes the static constructor throw and the registry unusable for all types.
-  /// </summary>
-  static FieldOrderRegistry()
-  {
-    fieldCache = new Dictionary<Type, FieldInfo[]>();
-    foreach (Type type in GetSerializableTypes(Assembly.GetExecutingAssembly()))
-    {
-      fieldCache[type] = GetOrderedFields(type);
-    }
-  }
+  // One registry with 001/src/FieldOrderRegistry.cs, whose static constructor fills the cache.
+  private static Dictionary<Type, FieldInfo[]> fieldCache => packageTypeToPackageFieldInfo;
   private static Type[] GetSerializableTypes(Assembly assembly)
   {
     Type[] types = assembly.GetTypes();

@@ -7,7 +7,7 @@ using Serilog;
 /// <summary>
 /// 用户数据包缓冲
 /// </summary>
-internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisposable
+internal sealed partial class ChannelSession : PacketSender, IChannel, IDisposable
 {
     /// <summary>
     /// 当前包头大小
@@ -131,7 +131,7 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
     /// <returns></returns>
     public bool Send(Packet packet)
     {
-        if (!CanSend())
+        if (!IsReady())
         {
             return false;
         }
@@ -156,7 +156,7 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
                 offset += part.Header.Length;
 
                 var bytes = ObjectSerializer.BuildPacket(part);
-                TrySendBytes(bytes, 0, bytes.Length);
+                TrySend(bytes, 0, bytes.Length);
             }
         }
         else
@@ -165,7 +165,7 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
             if (packet.Header.Count == 0) packet.Header.Count = 1;
 
             var bytes = ObjectSerializer.BuildPacket(packet);
-            TrySendBytes(bytes, 0, bytes.Length);
+            TrySend(bytes, 0, bytes.Length);
         }
 
         return true;
@@ -202,7 +202,7 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
                         {
                             Log.Logger.Error("加密传输的段大小超过范围 " + ToString());
                             segmentReceived = 0;
-                            Shutdown();
+                            Disconnect();
                             return;
                         }
                     }
@@ -225,7 +225,7 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
                 // 第三步，解密并接收数据
                 if (segmentReceived == (segmentSize + 2))
                 {
-                    byte[] decrypted = Decoder.Decrypt(segmentBuffer, 2, segmentSize);
+                    byte[] decrypted = cipher.Decrypt(segmentBuffer, 2, segmentSize);
                     ParsePackets(decrypted, 0, decrypted.Length);
 
                     segmentReceived = 0;
@@ -260,7 +260,7 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
                     {
                         Log.Logger.Error(string.Format("包头的标志字段不是预期的 {0} {1}", 636490665, currentPacket.Header.Marker));
 
-                        Shutdown();
+                        Disconnect();
                         return;
                     }
 
@@ -269,7 +269,7 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
                         if (currentPacket.Header.Length > ObjectSerializer.MaxPayloadLength)
                         {
                             Log.Logger.Error("加密传输的包体大小超过范围 " + ToString());
-                            Shutdown();
+                            Disconnect();
                             return;
                         }
 
@@ -295,20 +295,20 @@ internal sealed class ChannelSession : PacketSender, IChannel, ITransport, IDisp
 
             if (headerReceived == (currentPacket.Header.Length + ObjectSerializer.HeaderSize))
             {
-                Dispatch(currentPacket);
+                InformQueueForSending(currentPacket);
 
                 currentPacket = new Packet();
                 headerReceived = 0;
 
-                if (position != count && (GetClientInfo() & ConnectionOptions.ContinuousReceive) != ConnectionOptions.ContinuousReceive)
+                if (position != count && (GetSettings() & ConnectionOptions.ContinuousReceive) != ConnectionOptions.ContinuousReceive)
                 {
-                    IsOpen();
+                    IsConnected();
                 }
             }
         }
     }
 
-    protected override void RaiseDataReceived(object state)
+    protected override void RaiseMessageSent(object state)
     {
         var packet = (Packet)state;
 

@@ -7,27 +7,27 @@ using System.Linq;
 [SerializableType]
 internal struct DeviceId : global::System.IEquatable<DeviceId>
 {
-    [FieldId(0)]
+    [KeyIndex(0)]
     public int Tag;
 
-    [FieldId(1)]
+    [KeyIndex(1)]
     [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.ByValArray, SizeConst = 16)]
     public byte[] PrimaryId;
 
-    [FieldId(2)]
+    [KeyIndex(2)]
     [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.ByValArray, SizeConst = 16)]
     public byte[] SecondaryId;
 
-    [FieldId(3)]
+    [KeyIndex(3)]
     public int Port;
 
-    [FieldId(4)]
+    [KeyIndex(4)]
     public int Hub;
 
-    [FieldId(5)]
+    [KeyIndex(5)]
     public CommandCode Command;
 
-    [FieldId(6)]
+    [KeyIndex(6)]
     public int Sequence;
 
     #region Equality methods
