@@ -41,8 +41,3 @@ internal sealed class DataReceivedEventArgs : EventArgs
 
     public Packet cof => Packet;
 }
-
-/// <summary>The session closed while a reply was awaited (003 <c>ChannelException</c>).</summary>
-internal sealed class SocketClosedException : Exception
-{
-}

@@ -134,6 +134,18 @@ public class ChannelTests
         }
     }
 
+    [Fact]
+    public void DeviceId_ComparesIdsByContent()
+    {
+        var a = new DeviceId { Tag = 1, PrimaryId = Id(1), SecondaryId = Id(2) };
+        var b = new DeviceId { Tag = 1, PrimaryId = Id(1), SecondaryId = Id(2) };
+
+        Assert.True(a == b);
+        Assert.Equal(a.GetHashCode(), b.GetHashCode());
+        Assert.True(a != new DeviceId { Tag = 1, PrimaryId = Id(1), SecondaryId = Id(3) });
+        Assert.True(new DeviceId() != new DeviceId { PrimaryId = new byte[0] });
+    }
+
     [Theory]
     [InlineData(7, 52)]
     [InlineData((int)CommandCode.AES, 60)]
@@ -402,6 +414,23 @@ public class ChannelTests
         Assert.Null(socket);
         peer.ReceiveTimeout = 5000;
         Assert.Equal(0, peer.Receive(new byte[1]));
+    }
+
+    [Fact]
+    public void LineSocket_DiscardPendingDropsUnreadBytes()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        using var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        socket.Connect(listener.LocalEndpoint);
+        using var peer = listener.AcceptSocket();
+        listener.Stop();
+        peer.Send(new byte[] { 1, 2, 3 });
+        Assert.True(SpinWait.SpinUntil(() => socket.Available == 3, 5000));
+
+        new LineSocket(socket).DiscardPending();
+
+        Assert.Equal(0, socket.Available);
     }
 
     [Fact]
