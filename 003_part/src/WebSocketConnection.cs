@@ -52,11 +52,38 @@ internal sealed partial class WebSocketConnection : TransportOptions, IDisposabl
 	public SocketOptions ReceiveMode
 	{
 		get => Options;
-		set => Options = value;
+		set
+		{
+			if ((value & SocketOptions.ContinuousReceive)
+			    != SocketOptions.ContinuousReceive)
+
+				throw new NotSupportedException(ResourceStringLoader.GetString(1742156408));
+
+			Options = value;
+		}
 	}
 
-	public void Close()
-		=> CloseAsync2();
+	public async void Close()
+	{
+		try
+		{
+			if (_webSocket?.State is WebSocketState.Open or WebSocketState.CloseSent or WebSocketState.CloseReceived)
+				await _webSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, ResourceStringLoader.GetString(1742156426)
+					, new CancellationTokenSource(TimeSpan.FromSeconds(5L)).Token);
+		}
+		catch (Exception e)
+		{
+			if ((ReceiveMode & SocketOptions.VerboseLogs) == SocketOptions.VerboseLogs)
+				Log.Logger.Error(e, ToString());
+		}
+		finally
+		{
+			_webSocket?.Dispose();
+			_webSocket = null;
+
+			_shutdownedEventHandler?.Invoke(this, EventArgs.Empty);
+		}
+	}
 
 	public bool TryStartReceive()
 		=> StartReceiveLoop();
