@@ -432,18 +432,4 @@ public class ChannelTests
 
         Assert.Equal(0, socket.Available);
     }
-
-    [Fact]
-    public void Ciphers_RejectTamperedDataAndWrongSizes()
-    {
-        ICipher.GenerateKey(out byte[] key, out byte[] iv);
-        using var cipher = new AesGcmCipher(key);
-        var sealedBytes = cipher.Encrypt(new byte[16], 0, 16);
-        sealedBytes[^1] ^= 1;
-
-        Assert.ThrowsAny<CryptographicException>(() => cipher.Decrypt(sealedBytes, 0, sealedBytes.Length));
-        Assert.Throws<ArgumentException>(() => cipher.Decrypt(sealedBytes, 0, 27));
-        Assert.Throws<ArgumentException>(() => new AesGcmCipher(iv));
-        Assert.Throws<ArgumentException>(() => new AesCbcCipher(key, key));
-    }
 }

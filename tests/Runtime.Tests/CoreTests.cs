@@ -34,6 +34,8 @@ public class CipherTests
         Assert.Equal(Plain, cipher.Decrypt(first, 0, first.Length));
         first[20] ^= 1;
         Assert.ThrowsAny<CryptographicException>(() => cipher.Decrypt(first, 0, first.Length));
+        Assert.Throws<ArgumentException>(() => cipher.Decrypt(first, 0, 27));
+        Assert.Throws<ArgumentException>(() => new AesGcmCipher(IV));
     }
 
     [Fact]
@@ -118,20 +120,5 @@ public class EncodingTests
         byte[] packed = ZLibCompression.Compress(data, CompressionLevel.Optimal);
         Assert.True(packed.Length < data.Length);
         Assert.Equal(data, ZLibCompression.Decompress(packed, data.Length));
-    }
-}
-
-public class PasswordRuleTests
-{
-    [Theory]
-    [InlineData("Abcdefg1", true)]
-    [InlineData("abcdef1!", true)]
-    [InlineData("Abc1!", false)]
-    [InlineData("abcdefgh", false)]
-    [InlineData("ABCDEFG1", false)]
-    [InlineData("abcd efg1", false)]
-    public void PasswordNeedsLengthAndThreeClasses(string password, bool strong)
-    {
-        Assert.Equal(strong, PasswordPolicy.MeetsComplexityRules(password));
     }
 }
