@@ -332,7 +332,7 @@ internal sealed partial class WebSocketConnection : IChannel, IDisposable
         try
         {
             int count1 = count ?? data.Length;
-            _webSocket.SendAsync(data.AsMemory(0, count1), WebSocketMessageType.Binary, true, _cts.Token).AsTask().GetAwaiter().GetResult();
+            _webSocket.SendAsync(data.AsMemory(offset, count1), WebSocketMessageType.Binary, true, _cts.Token).AsTask().GetAwaiter().GetResult();
 
             Interlocked.Exchange(ref _sendLock, 0);
             _clearedSendEventHandler?.Invoke(this, EventArgs.Empty);

@@ -4,7 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 using Serilog;
 using CipherMode = CipherMode2;
 
-// 003's names for the WebSocket channel; its body is 001/src/WebSocketConnection.cs (PLAN §4).
+// 003's names for the WebSocket channel; its body is 001/src/WebSocketConnection.cs.
 internal sealed partial class WebSocketConnection : TransportOptions, IDisposable
 {
 	public event EventHandler? Opened

@@ -224,6 +224,8 @@ internal sealed class SettingsStore
       {
         this.values.Clear();
         this.ReadValues(xmlDocument);
+        if (OperatingSystem.IsLinux())
+          this.ReadEntries(xmlDocument);
       }
     }
     catch (Exception ex)

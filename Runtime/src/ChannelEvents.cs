@@ -29,13 +29,7 @@ internal sealed class DataReceivedEventArgs : EventArgs
 
     public byte[] Data { get => Buffer; set => Buffer = value; }
 
-    public byte[] Msg { get => Buffer; set => Buffer = value; }
-
-    public int Status { get => Offset; set => Offset = value; }
-
     public int Length { get => Count; set => Count = value; }
-
-    public int Size { get => Count; set => Count = value; }
 
     public Packet Message => Packet;
 

@@ -96,6 +96,6 @@ public enum CertificateInfo
     Success,
     ClientNotReady,
     NotAdministrator,
-    UseOnlyOverlappedIO,
-    NoDelay
+    UseOnlyOverlappedIO = Success,
+    NoDelay = ClientNotReady
 }

@@ -27,10 +27,13 @@ internal static class DateAndPathHelper
     }
 
     /// <summary>
-    /// Makes the folder of the output file and returns the file's full path.
+    /// Makes the folder of the output file and returns the file's full path. An empty or missing
+    /// path (the dates-only export) makes no folder and is handed on empty.
     /// </summary>
     public static string EnsureDirectory(string outputPath)
     {
+        if (string.IsNullOrEmpty(outputPath))
+            return string.Empty;
         string fullPath = Path.GetFullPath(outputPath);
         Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
         return fullPath;
@@ -38,11 +41,12 @@ internal static class DateAndPathHelper
 
     /// <summary>
     /// Creates the file empty, in place of an earlier one, so that a path that cannot be written
-    /// fails here and not in the runtime.
+    /// fails here and not in the runtime. An empty path makes no file.
     /// </summary>
     public static string PrepareOutputFile(string outputPath)
     {
-        File.Create(outputPath).Dispose();
+        if (!string.IsNullOrEmpty(outputPath))
+            File.Create(outputPath).Dispose();
         return outputPath;
     }
 }

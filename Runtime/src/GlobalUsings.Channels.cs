@@ -1,4 +1,4 @@
-// The network channel under the names each part gives it (PLAN §5): each other name points at one type.
+// The network channel under the names each part gives it: each other name points at one type.
 global using TransportOptions = IChannel;
 global using ITransport = IChannel;
 global using PacketSender = QueuedTransport;

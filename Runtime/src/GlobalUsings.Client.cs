@@ -1,4 +1,4 @@
-// The runtime client's names for classes that stand in other parts under other names (PLAN §5).
+// The runtime client's names for classes that stand in other parts under other names.
 global using PipeClientBase = StreamTransport;
 global using FrameChannel = StreamTransport;
 global using SystemUtilities = SystemHelpers;

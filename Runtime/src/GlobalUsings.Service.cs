@@ -1,3 +1,3 @@
-// The 002 service part's names for classes that stand elsewhere (PLAN §5).
+// The 002 service part's names for classes that stand elsewhere.
 global using NativeMethods2 = NativeMethods;
 global using LoggingProviderBase = ILogSink;

@@ -1,4 +1,4 @@
-// One class under several names in the parts (PLAN §5): each other name points at the fullest.
+// One class under several names in the parts: each other name points at the fullest.
 global using AppVersion = VersionNumber;
 global using LoggerSetup = LogSetup;
 global using LoggingConfig = LogSetup;

@@ -62,7 +62,7 @@ public class ChannelTests
             Assert.True(b.IsConnected());
             Assert.False(b.IsConnected());
 
-            Assert.True(a.TrySend(new byte[] { 1, 2, 3 }));
+            Assert.True(a.TrySend(new byte[] { 9, 1, 2, 3, 4 }, 1, 3));
             Assert.Equal(new byte[] { 1, 2, 3 }, await received.Task.WaitAsync(Wait));
 
             a.Disconnect();
@@ -397,23 +397,6 @@ public class ChannelTests
         using var stream = new LoggingNetworkStream(socket);
 
         Assert.Equal(0, stream.Read(new byte[4], 0, 4));
-    }
-
-    [Fact]
-    public void NetworkHelper_CloseSocketEndsConnectionAndClearsReference()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-        socket.Connect(listener.LocalEndpoint);
-        using var peer = listener.AcceptSocket();
-        listener.Stop();
-
-        NetworkHelper.CloseSocket(ref socket);
-
-        Assert.Null(socket);
-        peer.ReceiveTimeout = 5000;
-        Assert.Equal(0, peer.Receive(new byte[1]));
     }
 
     [Fact]

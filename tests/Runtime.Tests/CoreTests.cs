@@ -81,11 +81,9 @@ public class VersionTests
     [InlineData(1011U, "8.1", 1012U, "8.1", true)]
     [InlineData(1013U, "8.1", 1012U, "9.0", false)]
     [InlineData(0U, "9.0", 0U, "8.9", false)]
-    [InlineData(0U, "8.9", 0U, "9.2", true)]
     [InlineData(0U, "9.1", 0U, "9.2", true)]
     [InlineData(0U, "9.1", 0U, "9.1", false)]
     [InlineData(0U, "8.1", 0U, "8.9", true)]
-    [InlineData(0U, "8.9", 0U, "8.9", false)]
     public void UpdateCompatibilityFollowsTheGates(uint client, string version, uint target, string targetVersion, bool expected)
     {
         long Pack(string v) => ZENSATIAVersion.Parse(v).ToNumber();

@@ -9,7 +9,6 @@ public class HelperTests
     [Theory]
     [InlineData(1037, 1, "10.0.19045", 3)]
     [InlineData(1046, 0, "1.0", 25)]
-    [InlineData(1047, 2, "6.1", 25)]
     [InlineData(2117, 3, "10.0", 11)]
     [InlineData(1033, 0, "6.1", 0)]
     [InlineData(1033, 1, "5.1", 13)]

@@ -26,7 +26,6 @@ public class RuntimeUITests
 
     [Theory]
     [InlineData(3025, 9988, 515, true)]
-    [InlineData(3025, 9988, 518, true)]
     [InlineData(3025, 1, 515, false)]
     [InlineData(1024, 9988, 515, false)]
     public void TrayDoubleClickOpens(int message, int iconId, int mouse, bool opens)

@@ -4,7 +4,7 @@ using System.Threading;
 
 /// <summary>
 /// Stand-in for the consumer of the Windows event trace (ETW) that reports session changes to
-/// SessionWatcherService. ETW is a Windows host that these machines lack (PLAN §6) and its trace
+/// SessionWatcherService. ETW is a Windows host that these machines lack and its trace
 /// session is not in the parts, so it is not rebuilt: Start reports that no trace could be
 /// opened (the service logs that and keeps running), and no session change is ever reported.
 /// </summary>
